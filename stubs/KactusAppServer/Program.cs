@@ -1,0 +1,26 @@
+// Stand-in for the Kactus application server: hosts the IKEdCobjeWCF contract on loopback.
+using System;
+using System.ServiceModel;
+using System.Threading;
+using KEdCobjeBD.ServiceReference;
+
+namespace KactusAppServer
+{
+    public static class Program
+    {
+        public static ServiceHost Open(int port)
+        {
+            ServiceHost host = new ServiceHost(typeof(KactusAppService));
+            host.AddServiceEndpoint(typeof(IKEdCobjeWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/IKEdCobjeWCF");
+            host.Open();
+            return host;
+        }
+
+        public static void Main(string[] args)
+        {
+            Open(int.Parse(args[0]));
+            Console.WriteLine("Kactus application server (stand-in) listening on net.tcp://127.0.0.1:" + args[0] + "/IKEdCobjeWCF");
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}
