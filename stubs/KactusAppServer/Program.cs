@@ -18,8 +18,8 @@ namespace KactusAppServer
 
         public static void Main(string[] args)
         {
-            Open(int.Parse(args[0]));
-            Console.WriteLine("Kactus application server (stand-in) listening on net.tcp://127.0.0.1:" + args[0] + "/IKEdCobjeWCF");
+            ServiceHost host = Open(int.Parse(args[0]));
+            Console.WriteLine("Kactus application server (stand-in) listening on " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
