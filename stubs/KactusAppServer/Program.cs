@@ -11,7 +11,7 @@ namespace KactusAppServer
         public static ServiceHost Open(int port)
         {
             ServiceHost host = new ServiceHost(typeof(KactusAppService));
-            host.AddServiceEndpoint(typeof(IKEdCobjeWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/IKEdCobjeWCF");
+            host.AddServiceEndpoint(typeof(IKEdCobjeWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://127.0.0.1:" + port + "/IKEdCobjeWCF");
             host.Open();
             return host;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -7,6 +8,7 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Proxies;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Threading;
 using Xunit;
 
 namespace KEdCobjeBD.Tests
@@ -22,6 +24,7 @@ namespace KEdCobjeBD.Tests
         string error;
         object ownerData;
         object parametros = DBNull.Value;
+        readonly TextWriter consola = Console.Out;
         int errores, registros;
 
         public KEdCobjeTests()
@@ -39,6 +42,7 @@ namespace KEdCobjeBD.Tests
         {
             kedcobje.Dispose();
             host.Close();
+            Console.SetOut(consola);
         }
 
         int Login(string usuario)
@@ -49,6 +53,19 @@ namespace KEdCobjeBD.Tests
         object GetRecords(string proveedor)
         {
             return appServer.AS_GetRecords(proveedor, -1, out registros, 0, null, ref parametros, ref ownerData);
+        }
+
+        // The server answers later than the call waits: it gets the call, but the reply times out.
+        void AgotarElTiempo()
+        {
+            ((IContextChannel)typeof(KEdCobje).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kedcobje)).OperationTimeout = TimeSpan.FromMilliseconds(100);
+            Console.SetOut(new Lenta());
+        }
+
+        // The stand-in server writes a line for each call it gets.
+        class Lenta : StringWriter
+        {
+            public override void WriteLine(string value) { Thread.Sleep(300); }
         }
 
         void ReiniciarServidor()
@@ -73,6 +90,9 @@ namespace KEdCobjeBD.Tests
             Assert.Same(DBNull.Value, appServer.AS_ApplyUpdates("dspPaquete", new byte[] { 1, 2, 3 }, 0, out errores, ref ownerData));
             Assert.Equal(new byte[] { 1, 2, 3 }, GetRecords("dspPaquete"));
             Assert.Equal("", parametros);
+
+            AgotarElTiempo();
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => appServer.AS_ApplyUpdates("dspPaquete", new byte[] { 4 }, 0, out errores, ref ownerData)).Message);
         }
 
         [Fact]
@@ -113,6 +133,9 @@ namespace KEdCobjeBD.Tests
             Assert.Equal(new object[] { "SELECT 1", "admin", "EMP01" }, datos);
             Assert.Equal(1, kedcobje.EjecutarSQL(new object[] { "" }, out datos, out error));
             Assert.Equal("Sentencia SQL vacia", error);
+
+            AgotarElTiempo();
+            Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => kedcobje.EjecutarSQL(new object[] { "DELETE EMPLEADOS" }, out datos, out error)).Message);
         }
 
         [Fact]

@@ -74,20 +74,10 @@ namespace KEdCobjeBD
                 }
                 
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException et)
             {
                 InicializaServer();
-                object true_object = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                
-                if (true_object == null)
-                {
-                    return DBNull.Value;
-                }
-                else 
-                {
-                    return true_object;
-                }
-                
+                throw new System.Runtime.InteropServices.COMException(et.GetType().FullName + this.Message);
             }
             catch (Exception ex)
             {
@@ -529,16 +519,10 @@ namespace KEdCobjeBD
                 pDataOUT = out_data;
                 return task;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException et)
             {
                 InicializaServer();
-                object[] o = (object[])pDataIN;
-
-                object[] out_data;
-
-                int task = com.EjecutarSQL(o, out out_data, out pStError);
-                pDataOUT = out_data;
-                return task;
+                throw new System.Runtime.InteropServices.COMException(et.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
