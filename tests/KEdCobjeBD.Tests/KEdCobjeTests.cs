@@ -55,10 +55,15 @@ namespace KEdCobjeBD.Tests
             return appServer.AS_GetRecords(proveedor, -1, out registros, 0, null, ref parametros, ref ownerData);
         }
 
+        IContextChannel Canal()
+        {
+            return (IContextChannel)typeof(KEdCobje).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kedcobje);
+        }
+
         // The server answers later than the call waits: it gets the call, but the reply times out.
         void AgotarElTiempo()
         {
-            ((IContextChannel)typeof(KEdCobje).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kedcobje)).OperationTimeout = TimeSpan.FromMilliseconds(100);
+            Canal().OperationTimeout = TimeSpan.FromMilliseconds(100);
             Console.SetOut(new Lenta());
         }
 
@@ -180,7 +185,7 @@ namespace KEdCobjeBD.Tests
             Assert.Contains("ObjectDisposedException", Assert.Throws<COMException>(() => kedcobje.BuscarFechaServidor()).Message);
 
             kedcobje.Set_Appserver("localhost", port.ToString());
-            ICommunicationObject canal = (ICommunicationObject)typeof(KEdCobje).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kedcobje);
+            IContextChannel canal = Canal();
             // Mono's channel never faults by itself here: fault the ClientRuntimeChannel behind its proxy.
             RealProxy proxy = RemotingServices.GetRealProxy(canal);
             object interno = proxy.GetType().GetField("channel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(proxy);
