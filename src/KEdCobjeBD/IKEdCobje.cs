@@ -7,7 +7,7 @@ namespace KEdCobjeBD
     [Guid("EB586B08-81B9-470A-89A0-E314ABA31456")]
     public interface IKEdCobje
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         

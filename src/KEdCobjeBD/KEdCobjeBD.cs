@@ -13,22 +13,22 @@ namespace KEdCobjeBD
         String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         ServiceReference.IKEdCobjeWCF com;
 
-        object g_data_in; object g_data_out; string g_Txterror; string g_valueA; string g_valueB;
+        object g_data_in; object g_data_out; string g_Txterror; string g_host; string g_port;
 
         public KEdCobje() { }
         
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             { throw new System.Runtime.InteropServices.COMException(g_Txterror); }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKEdCobjeWCF>(valueA, valueB).Channel;
+            g_host = host;
+            g_port = port;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKEdCobjeWCF>(host, port).Channel;
         }
         
 
