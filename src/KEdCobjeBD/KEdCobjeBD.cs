@@ -42,15 +42,15 @@ namespace KEdCobjeBD
         {
             try
             {
-                object a = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (a == null)
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
                 else 
                 {
-                    return a;
+                    return result;
                 }
                
             }
@@ -62,15 +62,15 @@ namespace KEdCobjeBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object true_object = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (true_object == null)
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
                 else 
                 {
-                    return true_object;
+                    return result;
                 }
                 
             }
@@ -104,10 +104,10 @@ namespace KEdCobjeBD
 
             try
             {
-                object a = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref o, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref o, ref OwnerData);
 
                 Params = "";
-                return a;
+                return result;
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -116,16 +116,16 @@ namespace KEdCobjeBD
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object true_object = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref o, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref o, ref OwnerData);
                 Params = "";
-                return true_object;
+                return result;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object true_object = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref o, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref o, ref OwnerData);
                 Params = "";
-                return true_object;
+                return result;
             }
             catch (Exception ex)
             {
@@ -278,11 +278,11 @@ namespace KEdCobjeBD
 
                 object[] out_data;
 
-                int task = com.ProgramLogin(o, out out_data, out p_txtError);
+                int result = com.ProgramLogin(o, out out_data, out p_txtError);
 
                 p_data_out = out_data;
 
-                return task;
+                return result;
             }
             catch (FaultException e)
             {
@@ -327,9 +327,9 @@ namespace KEdCobjeBD
             try
             {
                 object[] pDataOUTs;
-                int task = com.Generic(o, out pDataOUTs);
+                int result = com.Generic(o, out pDataOUTs);
                 pDataOUT = pDataOUTs;
-                return task;
+                return result;
             }
 
             catch (FaultException e)
@@ -499,9 +499,9 @@ namespace KEdCobjeBD
 
                 object[] out_data;
 
-                int task = com.EjecutarSQL(o, out out_data, out pStError);
+                int result = com.EjecutarSQL(o, out out_data, out pStError);
                 pDataOUT = out_data;
-                return task;
+                return result;
             }
             
             catch (FaultException e)
@@ -515,9 +515,9 @@ namespace KEdCobjeBD
 
                 object[] out_data;
 
-                int task = com.EjecutarSQL(o, out out_data, out pStError);
+                int result = com.EjecutarSQL(o, out out_data, out pStError);
                 pDataOUT = out_data;
-                return task;
+                return result;
             }
             catch (System.TimeoutException et)
             {
