@@ -274,11 +274,9 @@ namespace KEdCobjeBD
             {
                 g_data_in = p_data_in; 
 
-                object[] o = (object[])p_data_in;
-
                 object[] out_data;
 
-                int result = com.ProgramLogin(o, out out_data, out p_txtError);
+                int result = com.ProgramLogin((object[])p_data_in, out out_data, out p_txtError);
 
                 p_data_out = out_data;
 
@@ -408,10 +406,8 @@ namespace KEdCobjeBD
             try
             {
 
-                object[] o = (object[])pArrPrograma;
-
                 object[] pDataOUTs;
-                com.BuscarPathProgramaArreglo(o, pStParams, pStTipUsua, pStCodUsua, out pDataOUTs);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUTs);
                 pDataOUT = pDataOUTs;
                 
 
@@ -440,9 +436,7 @@ namespace KEdCobjeBD
         {
             try
             {
-                object[] o = (object[])pDataIN;
-
-                return com.GenerarRMT(o);
+                return com.GenerarRMT((object[])pDataIN);
 
             }
             catch (FaultException e)
@@ -469,8 +463,7 @@ namespace KEdCobjeBD
         {
             try
             {
-                object[] o = (object[])pDataIN;
-                com.AsignaEmpresa(o);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException e)
             {
@@ -495,11 +488,9 @@ namespace KEdCobjeBD
         {
             try
             {
-                object[] o = (object[])pDataIN;
-
                 object[] out_data;
 
-                int result = com.EjecutarSQL(o, out out_data, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out out_data, out pStError);
                 pDataOUT = out_data;
                 return result;
             }
@@ -511,11 +502,9 @@ namespace KEdCobjeBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] o = (object[])pDataIN;
-
                 object[] out_data;
 
-                int result = com.EjecutarSQL(o, out out_data, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out out_data, out pStError);
                 pDataOUT = out_data;
                 return result;
             }
