@@ -267,7 +267,7 @@ namespace KEdCobjeBD
                 throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
             }
         }
-        #region IKEdCObje
+        #region IKEdCobje
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
             try
@@ -520,7 +520,7 @@ namespace KEdCobjeBD
             
         }
         
-        #endregion IKEdCObje
+        #endregion IKEdCobje
 
         #region IDisposable Members
 
